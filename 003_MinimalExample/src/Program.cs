@@ -10,7 +10,7 @@ namespace MinimalExample
 
         static void Main(string[] args)
         {
-            A1560.Connect("192.168.1.2");
+            A1560.Connect(args.Length > 0 ? args[0] : "192.168.1.2");
             // Stopping first puts the device in a known idle state before the triggering mode is
             // changed.
             A1560.Stop();
