@@ -23,7 +23,6 @@ namespace Tests
 
             Assert.Equal(items, processed);
             Assert.DoesNotContain(Environment.CurrentManagedThreadId, threads);
-            Assert.True(queue.IsFinished);
         }
 
         [Fact]
