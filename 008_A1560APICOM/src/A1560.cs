@@ -64,12 +64,11 @@ namespace A1560APICOM
         public void Connect(string address)
         {
             Disconnect();
-            var dataClient = new TcpClient(address, DataPort);
+            _dataClient = new TcpClient(address, DataPort);
             _commander = new PortCommander(address);
-            _dataClient = dataClient;
             foreach (var setting in _settings) setting.Commander = _commander;
             _dataQueue.DoWork();
-            var reader = new BinaryReader(dataClient.GetStream());
+            var reader = new BinaryReader(_dataClient.GetStream());
             _receiver = new Thread(() => ReceiveAscans(reader)) { IsBackground = true };
             _receiver.Start();
         }
