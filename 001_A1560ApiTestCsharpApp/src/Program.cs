@@ -168,21 +168,31 @@ namespace A1560ApiTestCsharpApp
             // Subscribe before Start so the first scans are not missed. The status handler from
             // Main stays subscribed too, so both handlers see every scan.
             Device.DataReceived += DeviceDataReceivedDemo;
-            _demoAscansReceived = 0;
-            // int.MinValue lets any sample replace it, even a negative one. If every vector is
-            // empty, it is still int.MinValue when printed.
-            _maximumPositivePeak = int.MinValue;
-            Console.WriteLine($"Device S/N: {Device.SerialNumber}");
-            Console.WriteLine($"Device variant: {Device.UnitVersion}");
-            Console.WriteLine($"Firmware version: {Device.FirmwareVersion}");
-            Console.WriteLine($"Protocol version: {Device.ProtocolVersion}");
-            Device.Start();
-            while (_demoAscansReceived < 10) Thread.Sleep(50);
-            Device.Stop();
-            Device.Disconnect();
-            // Unsubscribing stops a later menu Start from changing the counters of a finished
-            // demo.
-            Device.DataReceived -= DeviceDataReceivedDemo;
+            try
+            {
+                _demoAscansReceived = 0;
+                // int.MinValue lets any sample replace it, even a negative one. If every vector is
+                // empty, it is still int.MinValue when printed.
+                _maximumPositivePeak = int.MinValue;
+                Console.WriteLine($"Device S/N: {Device.SerialNumber}");
+                Console.WriteLine($"Device variant: {Device.UnitVersion}");
+                Console.WriteLine($"Firmware version: {Device.FirmwareVersion}");
+                Console.WriteLine($"Protocol version: {Device.ProtocolVersion}");
+                Device.Start();
+                // Ten scans take about a second on the 100 ms timer; if the device stops sending
+                // or the connection drops, the demo gives up instead of waiting forever.
+                var deadline = DateTime.Now.AddSeconds(10);
+                while (_demoAscansReceived < 10 && DateTime.Now < deadline) Thread.Sleep(50);
+                if (_demoAscansReceived < 10) throw new TimeoutException($"Only {_demoAscansReceived} of 10 A-scans arrived");
+                Device.Stop();
+                Device.Disconnect();
+            }
+            finally
+            {
+                // Unsubscribing, also when the demo fails, stops a later menu Start from changing
+                // the counters of a finished demo, and a later demo from counting each scan twice.
+                Device.DataReceived -= DeviceDataReceivedDemo;
+            }
             Console.WriteLine($"Acquired 10 A-scans, maximum positive peak is {_maximumPositivePeak}");
         }
 

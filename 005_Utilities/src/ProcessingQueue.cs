@@ -143,22 +143,17 @@ namespace Utilities
 
 		public void QueueData(TEntity data)
 		{
-			bool queueIsFree = false;
-			lock (DataProcessingLocker)
-			{
-				queueIsFree = DataQueue.Count < _DataQueueCapacity;
-			}
-
-			// A full queue drops the item with a warning instead of blocking the caller.
-			if(!queueIsFree)
-			{
-				Trace.TraceWarning(_QueueName + ": enqueue is not allowed");
-				return;
-			}
-
 			int queueLoad = 0;
 			lock (DataProcessingLocker)
 			{
+				// Checked under the same lock as the enqueue, so concurrent callers cannot overfill it.
+				// A full queue drops the item with a warning instead of blocking the caller.
+				if(DataQueue.Count >= _DataQueueCapacity)
+				{
+					Trace.TraceWarning(_QueueName + ": enqueue is not allowed");
+					return;
+				}
+
 				DataQueue.Enqueue(data);
 				queueLoad = DataQueue.Count;
 				// Peak depth: three items queued before the worker takes one gives MaxLoad 3.
