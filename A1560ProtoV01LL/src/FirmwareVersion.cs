@@ -21,18 +21,18 @@ namespace A1560ProtoV01LL
         protected override string Mnemonic => Mnemonics.FirmwareVersion;
         protected override int ConvertFromProtocolValue(string value)
         {
-            V o = V.UnknownFirmwareVersion;
+            V version = V.UnknownFirmwareVersion;
             // The first matching prefix wins, so "1.35" reads as V13; unmatched text gives 0.
-            if (value.StartsWith("0.0")) { o = V.V00; }
-            else if (value.StartsWith("1.3")) { o = V.V13; }
-            else if (value.StartsWith("1.4")) { o = V.V14; }
-            else if (value.StartsWith("1.5")) { o = V.V15; }
-            else if (value.StartsWith("1.6")) { o = V.V16; }
-            else if (value.StartsWith("1.7")) { o = V.V17; }
-            else if (value.StartsWith("1.8")) { o = V.V18; }
-            else if (value.StartsWith("1.9")) { o = V.V19; }
-            else if (value.StartsWith("2.0")) { o = V.V20; }
-            return (int)o;
+            if (value.StartsWith("0.0")) { version = V.V00; }
+            else if (value.StartsWith("1.3")) { version = V.V13; }
+            else if (value.StartsWith("1.4")) { version = V.V14; }
+            else if (value.StartsWith("1.5")) { version = V.V15; }
+            else if (value.StartsWith("1.6")) { version = V.V16; }
+            else if (value.StartsWith("1.7")) { version = V.V17; }
+            else if (value.StartsWith("1.8")) { version = V.V18; }
+            else if (value.StartsWith("1.9")) { version = V.V19; }
+            else if (value.StartsWith("2.0")) { version = V.V20; }
+            return (int)version;
         }
         protected override string ConvertToProtocolValue(int value)
         {
@@ -42,16 +42,16 @@ namespace A1560ProtoV01LL
         {
             // The fallback is 1 (V00) rather than 0, so a device that lacks the command is not
             // taken as unknown.
-            var o = 1;
+            var version = 1;
             try
             {
-                o = base.Read();
+                version = base.Read();
             }
             catch (IOException)
             {
                 //FirmwareVersion is allowed to fail, because we don't know the protocol yet and prior to firmware version 1.1 this command did not exist. Return 1 to proceed.
             }
-            return o;
+            return version;
         }
 
         public override IKnowValidValues<int> ValidValueSet { get; set; } = new ValidValueRangeInt(Int32.MinValue, Int32.MaxValue);

@@ -20,31 +20,31 @@ namespace A1560ProtoV01LL
         protected override string Mnemonic => Mnemonics.DeviceType;
         protected override int ConvertFromProtocolValue(string value)
         {
-            V o;
+            V version;
             switch (value)
             {
                 case "A1560":
-                    o =  V.A1560; break;
+                    version =  V.A1560; break;
                 case "A1560-LF":
-                    o = V.A1560Lf; break;
+                    version = V.A1560Lf; break;
                 case "A1560-Air":
-                    o = V.A1560Air; break;
+                    version = V.A1560Air; break;
                 case "A1560-Air800":
-                    o = V.A1560Air800; break;
+                    version = V.A1560Air800; break;
                 case "A1560-HF":
-                    o = V.A1560Hf; break;
+                    version = V.A1560Hf; break;
                 case "A1560-UHF":
-                    o = V.A1560Uhf; break;
+                    version = V.A1560Uhf; break;
                 default:
 
                     // Variant strings carrying a suffix are matched by prefix. Exact names are
                     // tested first so that "A1560-Air800" does not fall into Air.
-                    if (value.StartsWith("A1560-HF")) { o = V.A1560Hf; break; }
-                    if (value.StartsWith("A1560-LF")) { o = V.A1560Lf; break; }
-                    if (value.StartsWith("A1560-Air")) { o = V.A1560Air; break; }
-                    o = V.UnknownHardwareVersion; break;
+                    if (value.StartsWith("A1560-HF")) { version = V.A1560Hf; break; }
+                    if (value.StartsWith("A1560-LF")) { version = V.A1560Lf; break; }
+                    if (value.StartsWith("A1560-Air")) { version = V.A1560Air; break; }
+                    version = V.UnknownHardwareVersion; break;
             }
-            return (int)o;
+            return (int)version;
         }
         protected override string ConvertToProtocolValue(int value)
         {

@@ -15,13 +15,13 @@ namespace A1560ProtoV01LL
         protected override string Mnemonic => Mnemonics.DeviceProtocol;
         protected override int ConvertFromProtocolValue(string value)
         {
-            var o = V.UnknownProtocolVersion;
+            var version = V.UnknownProtocolVersion;
             // Only exact strings are recognised; anything else reads as UnknownProtocolVersion
             // (0).
-            if (value.Equals("0.0")) { o = V.V00; }
-            if (value.Equals("0.2")) { o = V.V02; }
-            if (value.Equals("0.3")) { o = V.V03; }
-            return (int)o;
+            if (value.Equals("0.0")) { version = V.V00; }
+            if (value.Equals("0.2")) { version = V.V02; }
+            if (value.Equals("0.3")) { version = V.V03; }
+            return (int)version;
         }
         protected override string ConvertToProtocolValue(int value)
         {
@@ -30,17 +30,17 @@ namespace A1560ProtoV01LL
 
         public override int Read()
         {
-            var o = 0;
+            var version = 0;
             try
             {
                 // An IOException is swallowed and the result is 0, meaning unknown. Other
                 // exceptions still propagate.
-                o =  base.Read();
+                version =  base.Read();
             }
             catch (IOException)
             {
             }
-            return o;
+            return version;
         }
 
         public override IKnowValidValues<int> ValidValueSet { get; set; } = new ValidValueRangeInt(Int32.MinValue, Int32.MaxValue);

@@ -10,9 +10,9 @@ namespace A1560ProtoV01LL
         protected override string Mnemonic => Mnemonics.PulseDuration;
         protected override int ConvertFromProtocolValue(string value)
         {
-            var d = decimal.Parse(value, CultureInfo.InvariantCulture);
+            var cycles = decimal.Parse(value, CultureInfo.InvariantCulture);
             // Casting truncates, so "2.5" becomes 5 and "2.7" becomes 5 as well.
-            return (int)(d * 2);
+            return (int)(cycles * 2);
         }
         protected override string ConvertToProtocolValue(int value)
         {

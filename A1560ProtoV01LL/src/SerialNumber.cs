@@ -8,10 +8,10 @@ namespace A1560ProtoV01LL
 
         protected override int ConvertFromProtocolValue(string value)
         {
-            var o = 0;
+            var serialNumber = 0;
             // Unparsable text leaves 0, because TryParse sets the output to 0 when it fails.
-            Int32.TryParse(value, out o);
-            return o;
+            Int32.TryParse(value, out serialNumber);
+            return serialNumber;
         }
         protected override string ConvertToProtocolValue(int value)
         {

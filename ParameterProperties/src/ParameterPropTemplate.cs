@@ -47,11 +47,11 @@ namespace ParameterProperties
             // LastValue unchanged.
             if (HasSetterOnly) { return default(TValue); }
 
-            var q = Command.ReadCommand(Mnemonic);
+            var readCommand = Command.ReadCommand(Mnemonic);
 
-            Commander.PerformCommand(q);
-            if (!q.IsExecuted) { throw new IOException(); }
-            LastValue = ConvertFromProtocolValue(q.Value);
+            Commander.PerformCommand(readCommand);
+            if (!readCommand.IsExecuted) { throw new IOException(); }
+            LastValue = ConvertFromProtocolValue(readCommand.Value);
             return LastValue;
         }
 
@@ -62,12 +62,12 @@ namespace ParameterProperties
             if (!Accepts(value)) { throw new ArgumentOutOfRangeException(GetType().Name); }
             // Trim removes surrounding whitespace a ToString override may add before it goes on
             // the wire.
-            var r = Command.WriteCommand(Mnemonic, ConvertToProtocolValue(value).Trim());
+            var writeCommand = Command.WriteCommand(Mnemonic, ConvertToProtocolValue(value).Trim());
 
-            Commander.PerformCommand(r);
+            Commander.PerformCommand(writeCommand);
             // A rejected write is reported as out of range, and LastValue keeps its previous
             // value.
-            if (!r.IsExecuted) { throw new ArgumentOutOfRangeException(GetType().Name); }
+            if (!writeCommand.IsExecuted) { throw new ArgumentOutOfRangeException(GetType().Name); }
             LastValue = value;
         }
 
