@@ -25,7 +25,7 @@ namespace A1560ProtoV01LL
                 // INTERNAL is rejected here because the internal command needs an interval value
                 // that this parameter cannot hold.
                 throw new ArgumentOutOfRangeException(nameof(SynchronizationSource), V.INTERNAL,
-                    $"Internal sync should be set viaMeasuringIntervalUs");
+                    "Internal sync should be set viaMeasuringIntervalUs");
             }
             return ((V)value).ToString();
         }
